@@ -281,14 +281,14 @@ public partial class RMScript : RandomMap
 
         SetStatusText("", 0.4f);
 
-        Area map_1 = new Area("Quest_Area_A");
-        map_1.SetQuest(true);
+        Area questAreaA = new Area("Quest_Area_A");
+        questAreaA.SetQuest(true);
         // Each quest zone is 400 tiles, converted to a fraction of the map, so its true size stays
         // fixed whatever the map size is.
-        map_1.SetSize(AreaTilesToFraction(400), AreaTilesToFraction(400));
-        map_1.SetLocation(0.3f, 0.75f);
-        map_1.SetCoherence(1.0f);
-        map_1.Build();
+        questAreaA.SetSize(AreaTilesToFraction(400), AreaTilesToFraction(400));
+        questAreaA.SetLocation(0.3f, 0.75f);
+        questAreaA.SetCoherence(1.0f);
+        questAreaA.Build();
         Area ClitusEnd = new Area("Quest_Area_B");
         ClitusEnd.SetQuest(true);
         ClitusEnd.SetSize(AreaTilesToFraction(400), AreaTilesToFraction(400));
@@ -301,18 +301,18 @@ public partial class RMScript : RandomMap
         towerArea.SetLocation(0.5f, 0.5f);
         towerArea.SetCoherence(1.0f);
         towerArea.Build();
-        Area map_4 = new Area("Quest_Area_D");
-        map_4.SetQuest(true);
-        map_4.SetSize(AreaTilesToFraction(400), AreaTilesToFraction(400));
-        map_4.SetLocation(0.8f, 0.8f);
-        map_4.SetCoherence(1.0f);
-        map_4.Build();
-        Area map_5 = new Area("Quest_Area_E");
-        map_5.SetQuest(true);
-        map_5.SetSize(AreaTilesToFraction(400), AreaTilesToFraction(400));
-        map_5.SetLocation(0.2f, 0.2f);
-        map_5.SetCoherence(1.0f);
-        map_5.Build();
+        Area questAreaD = new Area("Quest_Area_D");
+        questAreaD.SetQuest(true);
+        questAreaD.SetSize(AreaTilesToFraction(400), AreaTilesToFraction(400));
+        questAreaD.SetLocation(0.8f, 0.8f);
+        questAreaD.SetCoherence(1.0f);
+        questAreaD.Build();
+        Area questAreaE = new Area("Quest_Area_E");
+        questAreaE.SetQuest(true);
+        questAreaE.SetSize(AreaTilesToFraction(400), AreaTilesToFraction(400));
+        questAreaE.SetLocation(0.2f, 0.2f);
+        questAreaE.SetCoherence(1.0f);
+        questAreaE.Build();
         // This must run after the quest areas are built. Objects placed here join
         // classQuestTargets, so the quest constraints below keep other content away from them.
         ExternalObjectSet externalObjects = PlaceExternalObjects(classQuestTargets, 0f);
