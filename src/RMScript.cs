@@ -327,7 +327,7 @@ public partial class RMScript : RandomMap
 
 
         int forestCount = 6 * maxPlayers;
-        int triesLeft = 0;
+        int failuresInARow = 0;
         for (int areaIndex = 0; areaIndex < forestCount; areaIndex++)
         {
             Area forest = new Area("forest" + areaIndex);
@@ -355,14 +355,14 @@ public partial class RMScript : RandomMap
             // so skipped forests are not retried. For example, Standard tries at most 12 forests.
             if (!forest.Build())
             {
-                triesLeft++;
-                if (triesLeft < 5)
+                failuresInARow++;
+                if (failuresInARow < 5)
                 {
                     continue;
                 }
                 break;
             }
-            triesLeft = 0;
+            failuresInARow = 0;
         }
 
         SetStatusText("", 0.7f);
@@ -450,10 +450,9 @@ public partial class RMScript : RandomMap
         }
 
         //BerryBush
-        int bushesPerGroup = -1;
         ObjectDef bushOD = new ObjectDef("BerryBush");
-        // bushesPerGroup is passed as the placement count: 3×maxPlayers groups of 4 bushes each.
-        bushesPerGroup = 3 * maxPlayers;
+        // 3×maxPlayers groups of 4 bushes each.
+        int bushGroupCount = 3 * maxPlayers;
         bushOD.AddItem("BerryBush", 4, 3.0f);
         bushOD.SetMinDistance(0.0f);
         bushOD.SetMaxDistance(XFractionToMeters(.5f));
@@ -464,7 +463,7 @@ public partial class RMScript : RandomMap
         // Berries keep 20 m from player areas, so they are not part of the starting food.
         bushOD.AddConstraint(playerConstraintFar);
         bushOD.AddConstraint(QuestConstraint_Close);
-        bushOD.PlaceAtLoc(0, 0.5f, 0.5f, bushesPerGroup);
+        bushOD.PlaceAtLoc(0, 0.5f, 0.5f, bushGroupCount);
 
         //Straggler Trees
         int stragglerTreeSize = 15 * maxPlayers;
@@ -518,18 +517,18 @@ public partial class RMScript : RandomMap
         RandomMap.SetTriggerActive(false);
         // The army is created on player 6, and every AddUnitsToArmy and ArmyMove call below must
         // use the same player number to reach this army.
-        int clitusSpawn = RandomMap.CreateArmy(6, "CLITUS_ATTACK");
+        int clitusArmy = RandomMap.CreateArmy(6, "CLITUS_ATTACK");
         // Only the external objects with the keys ClitusSpawn and ClitusEscort join the army. If
         // neither is in the set, the army is empty and the move orders affect no units.
         foreach (KeyValuePair<string, ObjectDef> entry in objSet.ObjectList)
         {
             if (entry.Key == "ClitusSpawn")
-                RandomMap.AddUnitsToArmy(6, clitusSpawn, entry.Value.mID);
+                RandomMap.AddUnitsToArmy(6, clitusArmy, entry.Value.mID);
 
             if (entry.Key == "ClitusEscort")
-                RandomMap.AddUnitsToArmy(6, clitusSpawn, entry.Value.mID);
+                RandomMap.AddUnitsToArmy(6, clitusArmy, entry.Value.mID);
         }
-        TriggerEffect_ArmyMove(6, clitusSpawn, ClitusCutscene_NavPoint, "true");
+        TriggerEffect_ArmyMove(6, clitusArmy, ClitusCutscene_NavPoint, "true");
 
         // This fires the loop from inside the move trigger, which closes the cycle MOVE → LOOP →
         // MOVE.
