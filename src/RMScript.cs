@@ -5,7 +5,7 @@ public partial class RMScript : RandomMap
 {
     public Dictionary<string, TerrainData> terrainList = new Dictionary<string, TerrainData>();
 
-    public Dictionary<TerrainPickerRegionType, AnimalCollective> animalList = new Dictionary<TerrainPickerRegionType, AnimalCollective> { };
+    public Dictionary<TerrainPickerRegionType, AnimalCollective> animalList = new Dictionary<TerrainPickerRegionType, AnimalCollective>();
 
     private Class playerGroupingClass = new Class("player Grouping");
     private string m_PopupTextResourceBonus = "{61954}";
@@ -192,8 +192,6 @@ public partial class RMScript : RandomMap
 
 
         GetTerrain("Greek Inland");
-
-        string baseMix = this.baseMix;
 
         SetMapElevationParameters(ElevationType.ElevationNone, 0.02f, 7, 0.5f, 8.0f);
         InitializeAsLandWithMix(baseMix, 5.0f, 0.0f);
@@ -407,7 +405,7 @@ public partial class RMScript : RandomMap
         // Standard places 13.
         for (int index = 1; index < 7 * maxPlayers; index++)
         {
-            GenericHuntingArea animalArea = new GenericHuntingArea(region, this.huntableType, deerHerdSize);
+            GenericHuntingArea animalArea = new GenericHuntingArea(region, huntableType, deerHerdSize);
             animalArea.MainArea.AddConstraint(QuestConstraint_Close);
             animalArea.MainArea.AddConstraint(landConstraintNoWater);
             animalArea.MainArea.AddConstraint(deerVsDeerConstraint);
@@ -418,11 +416,10 @@ public partial class RMScript : RandomMap
         }
 
         //Predator
-        int predatorCount = -1;
         ObjectDef predatorOD = new ObjectDef("predator");
         // The predator group size is random between 1 and suggestedPredatorNum, and it is drawn
         // once for all 2×maxPlayers placements.
-        predatorCount = RandInt(1, suggestedPredatorNum);
+        int predatorCount = RandInt(1, suggestedPredatorNum);
         predatorOD.AddItem(predatorType, predatorCount, 4.0f);
         predatorOD.SetMinDistance(0.0f);
         predatorOD.SetMaxDistance(XFractionToMeters(.5f));
@@ -467,8 +464,7 @@ public partial class RMScript : RandomMap
 
         //Straggler Trees
         int stragglerTreeSize = 15 * maxPlayers;
-        ObjectDef stragglerTreeOD;
-        stragglerTreeOD = new ObjectDef("Trees");
+        ObjectDef stragglerTreeOD = new ObjectDef("Trees");
         stragglerTreeOD.AddToClass(classTreeCluster);
         stragglerTreeOD.AddItem(stragglerTreeType, 3, 8.0f);
         stragglerTreeOD.SetMinDistance(0.0f);
